@@ -55,6 +55,7 @@ namespace TubeCast
 
             // The overall bar counts bytes across the whole queue, so its Maximum is the sum of
             // file sizes. Expects videos to be non-empty, because videos[0] is read next.
+            pgbOverall.Maximum = 0; // not the designer's default of 100
             foreach (YouTubeVideo video in videos) pgbOverall.Maximum += video.filesize;
             UploadVideo((YouTubeVideo)videos[0]);
         }
@@ -114,8 +115,9 @@ namespace TubeCast
         {
             if (e.Cancelled)
             {
-                // After a cancel the handler is detached, and the index still advances below.
+                // After a cancel the handler is detached and the rest of the queue is not sent.
                 youtube.VideoUploadProgress -= HttpUpload_Progress;
+                return;
             }
             else
             {
@@ -156,8 +158,9 @@ namespace TubeCast
         {
             lblVidCurrent.Text = video.filepath;
             // Resets before the first report, so the delta in UploadVideo_Progress starts from
-            // zero for each file.
+            // zero for each file, and a file that fails before any report counts its own size.
             pgbCurrent.Value = 0;
+            pgbCurrent.Maximum = video.filesize;
             uploader.RunWorkerAsync(video);
         }
 

@@ -349,7 +349,7 @@ public class YouTube
         loginForm.Add("password", password);
         loginForm.Add("action_login", "Log in");
 
-        HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create("https://www.youtube.com/signup");
+        HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(Properties.Settings.Default.LoginUrl);
         request.Method = "POST";
         request.ContentType = "application/x-www-form-urlencoded";
         request.AllowAutoRedirect = false;
@@ -365,7 +365,10 @@ public class YouTube
         requestStream.Close();
 
         HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-        if (response.StatusCode == HttpStatusCode.SeeOther)
+        // Closed at once: an open response holds one of the two connections to the host.
+        HttpStatusCode status = response.StatusCode;
+        response.Close();
+        if (status == HttpStatusCode.SeeOther)
         {
             _username = username;
             _password = password;
@@ -429,7 +432,7 @@ public class YouTube
     /// <returns>Returns string[] url = '0', 'url_addresser' = '1'</returns>
     string[] get_url_addresser(ArrayList videoForm)
     {
-        HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create("http://www.youtube.com/my_videos_upload");
+        HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(Properties.Settings.Default.UploadUrl);
         request.Method = "POST";
         request.CookieContainer = cookie;
         request.UserAgent = "TubeCast v1.2";
@@ -479,7 +482,7 @@ public class YouTube
 
     string get_session_token()
     {
-        HttpWebRequest getToken = (HttpWebRequest)HttpWebRequest.Create("http://www.youtube.com/my_videos_upload");
+        HttpWebRequest getToken = (HttpWebRequest)HttpWebRequest.Create(Properties.Settings.Default.UploadUrl);
         getToken.Method = "GET";
         getToken.CookieContainer = cookie;
         getToken.UserAgent = "TubeCast v1.2";

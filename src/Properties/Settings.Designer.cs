@@ -12,5 +12,23 @@ namespace TubeCast.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.youtube.com/signup")]
+        public string LoginUrl {
+            get {
+                return ((string)(this["LoginUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://www.youtube.com/my_videos_upload")]
+        public string UploadUrl {
+            get {
+                return ((string)(this["UploadUrl"]));
+            }
+        }
     }
 }
