@@ -45,24 +45,34 @@ namespace TubeCast
                 request.Timeout = 30 * 60 * 1000;
                 request.ReadWriteTimeout = 30 * 60 * 1000;
 
-                using (Stream stream = request.GetRequestStream())
+                try
                 {
-                    stream.Write(headBytes, 0, headBytes.Length);
-                    byte[] buffer = new byte[64 * 1024];
-                    int sent = 0;
-                    int read;
-                    while ((read = file.Read(buffer, 0, buffer.Length)) != 0)
+                    using (Stream stream = request.GetRequestStream())
                     {
-                        stream.Write(buffer, 0, read);
-                        sent += read;
-                        if (UploadProgress != null)
+                        stream.Write(headBytes, 0, headBytes.Length);
+                        byte[] buffer = new byte[64 * 1024];
+                        int sent = 0;
+                        int read;
+                        while ((read = file.Read(buffer, 0, buffer.Length)) != 0)
                         {
-                            UploadProgress(this, new UploadProgressEventArgs(filePath, sent, fileSize, startTime));
+                            stream.Write(buffer, 0, read);
+                            sent += read;
+                            if (UploadProgress != null)
+                            {
+                                UploadProgress(this, new UploadProgressEventArgs(filePath, sent, fileSize, startTime));
+                            }
                         }
+                        stream.Write(tailBytes, 0, tailBytes.Length);
                     }
-                    stream.Write(tailBytes, 0, tailBytes.Length);
+                    return (HttpWebResponse)request.GetResponse();
                 }
-                return (HttpWebResponse)request.GetResponse();
+                catch
+                {
+                    // A stopped upload (StopImmediately aborts this thread) drops its connection,
+                    // which would otherwise keep one of the host's two.
+                    request.Abort();
+                    throw;
+                }
             }
         }
     }

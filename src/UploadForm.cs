@@ -33,6 +33,9 @@ namespace TubeCast
         public UploadForm()
         {
             InitializeComponent();
+            // Mono gives the CancelButton a DialogResult of Cancel, which closes the form (and so
+            // stops the upload) before btnCancel_Click has asked.
+            btnCancel.DialogResult = DialogResult.None;
         }
 
         public ListBox.ObjectCollection videos;

@@ -46,16 +46,6 @@ namespace TubeCast.Tests
             foreach (SettingElement setting in section.Settings) settings[setting.Name] = setting.Value.ValueXml.InnerText;
         }
 
-        static YouTubeVideo Video(string path, string title)
-        {
-            return new YouTubeVideo
-            {
-                filepath = path, title = title, description = "About " + title, tags = "test " + title,
-                category = "Music", comments = "No, don't allow comments.", vidresp = "Yes, allow video responses after I approve them.",
-                ratings = "Yes, allow this video to be rated by others.", embedding = "No, external sites may NOT embed and play this video.",
-            };
-        }
-
         // A main window signed in to the stand-in, with these videos in its list.
         static main SignedInWith(params YouTubeVideo[] videos)
         {
@@ -98,7 +88,7 @@ namespace TubeCast.Tests
                 Ui.Call(form, "btnYTAccnt_Click");
                 Assert.Equal(new[] { StubService.User, StubService.Password }, shown);
                 // The kept session still reaches the upload pages after the rejected try.
-                Assert.True(((YouTube)Ui.Field(form, "youtube")).UploadVideo(Video(Ui.NewFile(stub.Files, "a.mp4", 1000), "A")));
+                Assert.True(((YouTube)Ui.Field(form, "youtube")).UploadVideo(Ui.Video(Ui.NewFile(stub.Files, "a.mp4", 1000), "A")));
             }
         }
 
@@ -145,7 +135,7 @@ namespace TubeCast.Tests
             using (StubService stub = new StubService())
             {
                 string first = Ui.NewFile(stub.Files, "first.mp4", 300000), second = Ui.NewFile(stub.Files, "second.avi", 200000);
-                using (main form = SignedInWith(Video(first, "First"), Video(second, "Second")))
+                using (main form = SignedInWith(Ui.Video(first, "First"), Ui.Video(second, "Second")))
                 {
                     bool barsFull = false;
                     Ui.When(f => f is UploadForm && Ui.Get<Button>(f, "btnDone").Enabled, upload =>
@@ -175,9 +165,9 @@ namespace TubeCast.Tests
             using (StubService stub = new StubService())
             {
                 // The service refuses an upload that carries no bytes.
-                YouTubeVideo empty = Video(Ui.NewFile(stub.Files, "empty.mp4", 0), "Empty");
+                YouTubeVideo empty = Ui.Video(Ui.NewFile(stub.Files, "empty.mp4", 0), "Empty");
                 string first = Ui.NewFile(stub.Files, "first.mp4", 300000), last = Ui.NewFile(stub.Files, "last.mp4", 100000);
-                using (main form = SignedInWith(Video(first, "First"), empty, Video(last, "Last")))
+                using (main form = SignedInWith(Ui.Video(first, "First"), empty, Ui.Video(last, "Last")))
                 {
                     object[] errors = null;
                     bool overallFull = false;
@@ -204,21 +194,23 @@ namespace TubeCast.Tests
             using (StubService stub = new StubService())
             {
                 string first = Ui.NewFile(stub.Files, "first.mp4", 2000000), second = Ui.NewFile(stub.Files, "second.mp4", 1000);
-                using (main form = SignedInWith(Video(first, "First"), Video(second, "Second")))
+                using (main form = SignedInWith(Ui.Video(first, "First"), Ui.Video(second, "Second")))
                 {
-                    // Slows the upload down, so that it is still sending when Cancel is clicked.
-                    ((YouTube)Ui.Field(form, "youtube")).VideoUploadProgress += (s, e) => Thread.Sleep(30);
-                    bool openAfterNo = false;
+                    // Slows each chunk down, so that the upload is still sending when Cancel is
+                    // clicked and the stop lands after the window has closed (a finally block
+                    // holds an abort back, as a write under way does).
+                    ((YouTube)Ui.Field(form, "youtube")).VideoUploadProgress += (s, e) => { try { } finally { Thread.Sleep(100); } };
+                    bool goesOnAfterNo = false;
                     Ui.When(f => f is UploadForm && Ui.Get<ProgressBar>(f, "pgbCurrent").Value > 0, upload =>
                     {
                         Ui.When(Ui.Titled("Cancel?"), box => Ui.Click(box, "No"));
                         Ui.Click(upload, "Cancel");
-                        openAfterNo = upload.Visible;
+                        goesOnAfterNo = upload.Visible && !((AmazonerCS.ExtendedBackgroundWorler)Ui.Field(upload, "uploader")).CancellationPending;
                         Ui.When(Ui.Titled("Cancel?"), box => Ui.Click(box, "Yes"));
                         Ui.Click(upload, "Cancel");
                     });
                     Ui.Call(form, "btnVidsUpload_Click");
-                    Assert.True(openAfterNo);
+                    Assert.True(goesOnAfterNo);
                     Ui.Pump(2000);
                 }
                 Assert.Empty(stub.Received());

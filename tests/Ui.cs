@@ -54,9 +54,9 @@ namespace TubeCast.Tests
         }
 
         // Runs one of a form's private event handlers, as its button or menu item would.
-        public static void Call(object target, string handler)
+        public static void Call(object target, string handler, EventArgs args = null)
         {
-            target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { null, EventArgs.Empty });
+            target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { null, args ?? EventArgs.Empty });
         }
 
         public static void Pump(int milliseconds)
@@ -67,6 +67,16 @@ namespace TubeCast.Tests
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
             }
+        }
+
+        public static YouTubeVideo Video(string path, string title)
+        {
+            return new YouTubeVideo
+            {
+                filepath = path, title = title, description = "About " + title, tags = "test " + title,
+                category = "Music", comments = "No, don't allow comments.", vidresp = "Yes, allow video responses after I approve them.",
+                ratings = "Yes, allow this video to be rated by others.", embedding = "No, external sites may NOT embed and play this video.",
+            };
         }
 
         public static string NewFile(string folder, string name, int size)

@@ -16,14 +16,20 @@ namespace AmazonerCS
             {
                 lock (sync) worker = Thread.CurrentThread;
                 base.OnDoWork(e);
-                lock (sync) worker = null;
             }
             catch (ThreadAbortException)
             {
-                // Stopped by StopImmediately: RunWorkerCompleted follows with Cancelled = true.
                 Thread.ResetAbort();
-                e.Cancel = true;
             }
+            finally
+            {
+                // Stopped by StopImmediately: the abort ends here, also where DoWork's own handler
+                // caught it and Mono kept it pending for this pooled thread's next work.
+                lock (sync) worker = null;
+                if ((Thread.CurrentThread.ThreadState & ThreadState.AbortRequested) != 0) Thread.ResetAbort();
+            }
+            // After StopImmediately, RunWorkerCompleted follows with Cancelled = true.
+            if (CancellationPending) e.Cancel = true;
         }
 
         // Sets CancellationPending and aborts the running DoWork thread.
