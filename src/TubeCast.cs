@@ -200,6 +200,26 @@ namespace TubeCast //The namespace that holds this application.
                 else {
                     form.txtVidPath.Text = form.dlgOpen.FileNames[0]; //Set the video path text field to be that video.
                 }
+
+                if( form.ShowDialog() == DialogResult.OK ) {
+                    //One video per chosen file; with one file, the path in the form's field is the one.
+                    string[] paths = form.txtVidPath.Enabled ? new string[] { form.txtVidPath.Text } : form.dlgOpen.FileNames;
+                    foreach( string path in paths ) {
+                        try {
+                            form.txtVidPath.Text = path;
+                            lstVideos.Items.Add(form2video(form));
+                        }
+                        catch( VideoTooBigException ) {
+                            MessageBox.Show("Your video is over 100MB in size and cannot be uploaded.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
+                        catch( FileNotFoundException ) {
+                            MessageBox.Show("Video does not exist.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
+                        catch( Exception ) {
+                            MessageBox.Show("There was an unknown error processing your video.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
+                    }
+                }
             }
         }
 
@@ -208,12 +228,12 @@ namespace TubeCast //The namespace that holds this application.
             //The range of indexes that we will remove.
             int range = lstVideos.SelectedIndices.Count-1; 
             
-            //Simply remove whatever index there is at SelectedIndices[0], since the indexes are going down and the list shifts up each time
-            //we remove one. Since our list can be discontinuous (selections of 1 and 4, for example) we must treat SelectedIndices as a
-            //reference list and simply removing based on that, for matching the correct items to remove.
-            for( int i = 0; i <= range; i++ ) {
+            //Remove from the last selected index down, so that each removal leaves the lower selected indexes in place; Mono does
+            //not shift the selection up when an item goes. Since our list can be discontinuous (selections of 1 and 4, for example)
+            //we must treat SelectedIndices as a reference list and simply removing based on that, for matching the correct items to remove.
+            for( int i = range; i >= 0; i-- ) {
                 // With nothing selected, range is -1 and the loop does not run.
-                lstVideos.Items.RemoveAt(lstVideos.SelectedIndices[0]); 
+                lstVideos.Items.RemoveAt(lstVideos.SelectedIndices[i]); 
             }
         }
 
