@@ -38,12 +38,7 @@ namespace TubeCast.Tests
             using (main form = new main())
             {
                 string blankTitle = null;
-                Ui.When(Ui.Titled("Select a video"), dialog =>
-                {
-                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown)
-                        .Text = "\"" + first + "\" \"" + second + "\"";
-                    Ui.Click(dialog, "Open");
-                });
+                Ui.ChooseFiles("\"" + first + "\" \"" + second + "\"");
                 Ui.When(f => f is AddVideoForm, add =>
                 {
                     Ui.When(Ui.Titled("Error"), box => { blankTitle = Ui.MessageText(box); Ui.Click(box, "OK"); });
@@ -76,11 +71,7 @@ namespace TubeCast.Tests
             using (main form = new main())
             {
                 string message = null;
-                Ui.When(Ui.Titled("Select a video"), dialog =>
-                {
-                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = chosen;
-                    Ui.Click(dialog, "Open");
-                });
+                Ui.ChooseFiles(chosen);
                 Ui.When(f => f is AddVideoForm, add =>
                 {
                     Ui.Get<TextBox>(add, "txtVidPath").Text = Path.Combine(folder, "missing.mp4");

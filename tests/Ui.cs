@@ -32,6 +32,17 @@ namespace TubeCast.Tests
             return f => f.Text == title;
         }
 
+        // Answers the program's file dialog: Mono's dialog takes one path, or several quoted, in
+        // its file name box.
+        public static void ChooseFiles(string names)
+        {
+            When(Titled("Select a video"), dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = names;
+                Click(dialog, "Open");
+            });
+        }
+
         // The text of a MessageBox, which Mono's message box form keeps in a field.
         public static string MessageText(Form box)
         {
