@@ -50,9 +50,9 @@ namespace TubeCast
             {
                 MessageBox.Show("There was an unknown error while trying to login.\nPlease try again later.", "Unknown error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
-                // An exception still closes with OK, so the caller cannot tell it apart from a
-                // successful login by DialogResult alone.
-                this.DialogResult = DialogResult.OK;
+                // An exception closes with Cancel, so the caller cannot take it for a successful
+                // login.
+                this.DialogResult = DialogResult.Cancel;
                 this.Close();
             }
         }

@@ -98,8 +98,10 @@ namespace TubeCast.Tests
             using (main form = new main())
             {
                 string message = null;
+                Form shown = null;
                 Ui.When(f => f is LoginForm, login =>
                 {
+                    shown = login;
                     Ui.Get<TextBox>(login, "txtYtUser").Text = StubService.User;
                     Ui.Get<MaskedTextBox>(login, "txtYtPass").Text = StubService.Password;
                     Ui.When(Ui.Titled("Unknown error"), box => { message = Ui.MessageText(box); Ui.Click(box, "OK"); });
@@ -107,6 +109,7 @@ namespace TubeCast.Tests
                 });
                 Ui.Call(form, "btnYTAccnt_Click");
                 Assert.StartsWith("There was an unknown error while trying to login.", message);
+                Assert.Equal(DialogResult.Cancel, shown.DialogResult);
                 Assert.Equal("", ((YouTube)Ui.Field(form, "youtube")).username);
             }
         }
