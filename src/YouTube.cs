@@ -219,11 +219,11 @@ public class YouTubeVideo
             {
                 throw new FileNotFoundException();
             }
-            _filesize = (int)finfo.Length;
-            if (_filesize >= 104857600)
+            if (finfo.Length >= 104857600)
             {
                 throw new VideoTooBigException();
             }
+            _filesize = (int)finfo.Length;
             _filepath = value;
         }
     }

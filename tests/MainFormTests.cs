@@ -65,22 +65,28 @@ namespace TubeCast.Tests
         }
 
         [Fact]
-        public void AddVideoRefusesAPathThatDoesNotExist()
+        public void AddVideoRefusesAMissingOrTooBigFile()
         {
-            string chosen = Ui.NewFile(folder, "chosen.mp4", 1000);
+            string chosen = Ui.NewFile(folder, "chosen.mp4", 1000), huge = Path.Combine(folder, "huge.mp4");
+            // Sparse, past 4 GB: its length cut to an int would be 1000 bytes.
+            using (FileStream file = File.Create(huge)) file.SetLength(4294967296L + 1000);
             using (main form = new main())
             {
-                string message = null;
-                Ui.ChooseFiles(chosen);
-                Ui.When(f => f is AddVideoForm, add =>
+                string[] messages = new string[2];
+                for (int i = 0; i < 2; i++)
                 {
-                    Ui.Get<TextBox>(add, "txtVidPath").Text = Path.Combine(folder, "missing.mp4");
-                    foreach (string field in new[] { "txtVidTitle", "txtVidDesc", "txtVidTags" }) Ui.Get<TextBox>(add, field).Text = "x";
-                    Ui.When(Ui.Titled("Error"), box => { message = Ui.MessageText(box); Ui.Click(box, "OK"); });
-                    Ui.Click(add, "Add Video");
-                });
-                Ui.Call(form, "btnAddVid_Click");
-                Assert.Equal("Video does not exist.", message);
+                    int round = i;
+                    Ui.ChooseFiles(chosen);
+                    Ui.When(f => f is AddVideoForm, add =>
+                    {
+                        Ui.Get<TextBox>(add, "txtVidPath").Text = round == 0 ? Path.Combine(folder, "missing.mp4") : huge;
+                        foreach (string field in new[] { "txtVidTitle", "txtVidDesc", "txtVidTags" }) Ui.Get<TextBox>(add, field).Text = "x";
+                        Ui.When(Ui.Titled("Error"), box => { messages[round] = Ui.MessageText(box); Ui.Click(box, "OK"); });
+                        Ui.Click(add, "Add Video");
+                    });
+                    Ui.Call(form, "btnAddVid_Click");
+                }
+                Assert.Equal(new[] { "Video does not exist.", "Your video is over 100MB in size and cannot be uploaded." }, messages);
                 Assert.Empty(Ui.Get<ListBox>(form, "lstVideos").Items);
             }
         }
