@@ -129,7 +129,7 @@ namespace TubeCast
                     // A failed file's unsent bytes are added to the overall bar so the total still
                     // reaches Maximum at the end of the queue.
                     int bytesLeft = pgbCurrent.Maximum - pgbCurrent.Value;
-                    pgbCurrent.Value = bytesLeft;
+                    pgbCurrent.Value = pgbCurrent.Maximum;
                     pgbOverall.Value += bytesLeft;
 
                     lbxVidErrors.Items.Add((YouTubeVideo)videos[video_index]);
