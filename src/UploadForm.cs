@@ -84,11 +84,10 @@ namespace TubeCast
             {
                 int KBs = args.UploadSpeed / 1024;
                 lblVidSpeed.Text = KBs.ToString() + " KB per second";
-                // This value is in bytes, not KB; dividing by bytes per second gives seconds, e.g.
-                // 10,485,760 left at 1,048,576 B/s is 10 s.
-                int overallkB = pgbOverall.Maximum - pgbOverall.Value;
-                overallkB = overallkB / args.UploadSpeed;
-                TimeSpan eta = TimeSpan.FromSeconds((double)overallkB);
+                // Bytes left divided by bytes per second gives whole seconds, e.g. 10,485,760 left
+                // at 1,048,576 B/s is 10 s.
+                int bytesLeft = pgbOverall.Maximum - pgbOverall.Value;
+                TimeSpan eta = TimeSpan.FromSeconds(bytesLeft / args.UploadSpeed);
                 lblOaEta.Text = eta.ToString();
             }
         }
@@ -132,7 +131,7 @@ namespace TubeCast
                     pgbCurrent.Value = pgbCurrent.Maximum;
                     pgbOverall.Value += bytesLeft;
 
-                    lbxVidErrors.Items.Add((YouTubeVideo)videos[video_index]);
+                    lbxVidErrors.Items.Add(videos[video_index]);
 
                     lbxVidErrors.Visible = true;
                     lblVidErrors.Visible = true;
