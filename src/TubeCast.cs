@@ -833,13 +833,10 @@ namespace TubeCast {
             FileSize = size;
             FilePath = file;
 
-            // Both times are turned into tick counts from DateTime. The timestamp should be local
-            // time like DateTime.Now, or the difference is off by the UTC offset.
-            TimeSpan nowtime = new TimeSpan(DateTime.Now.Ticks);
-            TimeSpan oldtime = new TimeSpan(timestamp.Ticks);
-            // Elapsed time is cut down to whole seconds, so any call made less than a second after
-            // the timestamp gives 0 here.
-            int secs = (int)(nowtime.Subtract(oldtime)).TotalSeconds;
+            // The timestamp should be local time like DateTime.Now, or the difference is off by
+            // the UTC offset. Elapsed time is cut down to whole seconds, so any call made less
+            // than a second after the timestamp gives 0 here.
+            int secs = (int)(DateTime.Now - timestamp).TotalSeconds;
 
             // Under one second there is no speed figure yet, so 0 is reported instead of dividing
             // by zero.
