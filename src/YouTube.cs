@@ -444,15 +444,15 @@ public class YouTube
         // youtube boundary each time on page request
         string boundary = System.Guid.NewGuid().ToString().Replace("-", "");
         request.ContentType = "multipart/form-data; boundary=" + boundary;
-        string url = "";
+        string postData = "";
         foreach (DictionaryEntry Item in videoForm)
         {
-            url += string.Format("--" + boundary + paragraph);
-            url += string.Format("Content-Disposition: form-data; name=\"{0}\"{1}{1}{2}{1}", Item.Key, paragraph, Item.Value);
+            postData += "--" + boundary + paragraph;
+            postData += string.Format("Content-Disposition: form-data; name=\"{0}\"{1}{1}{2}{1}", Item.Key, paragraph, Item.Value);
         }
-        url += string.Format("{1}--{0}--{1}", boundary, paragraph);
+        postData += string.Format("{1}--{0}--{1}", boundary, paragraph);
 
-        byte[] body = str2bytes(url);
+        byte[] body = str2bytes(postData);
         request.ContentLength = body.Length;
         using (Stream stream = request.GetRequestStream())
         {
@@ -476,8 +476,7 @@ public class YouTube
             // (maybe if user gets redirected to the email validation page?)
         }
         string url_addresser = matches.Groups[1].Value;
-        string[] addresses = { youtubeup_url, url_addresser };
-        return addresses;
+        return new string[] { youtubeup_url, url_addresser };
     }
 
     string get_session_token()
